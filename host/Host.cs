@@ -134,13 +134,16 @@ public static class Host
                 return true;
             case "touch":
             case "part":
-                if (words.Length != 3 || Find(words[1]) == null || Find(words[2]) == null) return false;
-                if (words[0] == "touch") Engine.Touch(Find(words[1]), Find(words[2]));
-                else Engine.Part(Find(words[1]), Find(words[2]));
+                var a = words.Length == 3 ? Find(words[1]) : null;
+                var b = words.Length == 3 ? Find(words[2]) : null;
+                if (a == null || b == null) return false;
+                if (words[0] == "touch") Engine.Touch(a, b);
+                else Engine.Part(a, b);
                 return true;
             case "place":
-                if (words.Length != 5 || Find(words[1]) == null || !float.TryParse(words[2], out x) || !float.TryParse(words[3], out y) || !float.TryParse(words[4], out z)) return false;
-                Find(words[1]).transform.position = new Vector3(x, y, z);
+                var target = words.Length == 5 ? Find(words[1]) : null;
+                if (target == null || !float.TryParse(words[2], out x) || !float.TryParse(words[3], out y) || !float.TryParse(words[4], out z)) return false;
+                target.transform.position = new Vector3(x, y, z);
                 return true;
             case "step":
                 int frames = 1;
@@ -152,7 +155,7 @@ public static class Host
         return false;
     }
 
-    static GameObject Find(string name) => Engine.objects.Find(o => o.name == name);
+    public static GameObject Find(string name) => Engine.objects.Find(o => o.name == name);
 
     // The time and each object of the scene, with the clips that played since the last print.
     static void Print()

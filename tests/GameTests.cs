@@ -14,9 +14,8 @@ public class GameTests
         Host.Load("World1");
     }
 
-    static GameObject Find(string name) => Engine.objects.Find(o => o.name == name);
-    static PlayerController Player(int number) => Find("P" + number).GetComponent<PlayerController>();
-    static Rigidbody Body(int number) => Find("P" + number).GetComponent<Rigidbody>();
+    static PlayerController Player(int number) => Host.Find("P" + number).GetComponent<PlayerController>();
+    static Rigidbody Body(int number) => Host.Find("P" + number).GetComponent<Rigidbody>();
     static GameObject[] Clouds() => Engine.objects.Where(o => o.GetComponent<cloudMovement>() != null).ToArray();
 
     static void Step(int frames = 1)
@@ -40,7 +39,7 @@ public class GameTests
     static void Hit(int dasher, int target)
     {
         Press("joystick " + dasher + " button 0");
-        Engine.Touch(Find("P" + dasher), Find("P" + target));
+        Engine.Touch(Host.Find("P" + dasher), Host.Find("P" + target));
         Step();
     }
 
@@ -49,7 +48,7 @@ public class GameTests
     {
         Host.Load("Menu");
         Step();
-        Find("menu").GetComponent<Button>().onClick();
+        Host.Find("menu").GetComponent<Button>().onClick();
         Step();
         Assert.Equal("PressAnyKey", Host.scene);
         Step();
@@ -61,7 +60,7 @@ public class GameTests
     [Fact]
     public void PlayerWalksAndFacesAlongTheStickUnlessStunned()
     {
-        var p1 = Find("P1").transform;
+        var p1 = Host.Find("P1").transform;
         Stick(1, 1f, 0f);
         Step();
         float x = p1.position.x;
@@ -149,12 +148,12 @@ public class GameTests
     public void FreePlayerShovesOnlyAStunnedOne()
     {
         Stick(1, 1f, 0f);
-        Engine.Touch(Find("P1"), Find("P2"));
+        Engine.Touch(Host.Find("P1"), Host.Find("P2"));
         Step();
         Press("joystick 1 button 1");
         Assert.Equal("(0, 0, 0)", Body(2).velocity.ToString());
 
-        Engine.Part(Find("P1"), Find("P2"));
+        Engine.Part(Host.Find("P1"), Host.Find("P2"));
         Hit(1, 2);
         Press("joystick 1 button 1");
         Assert.Equal("(-6, 10, 0)", Body(2).velocity.ToString());
@@ -164,19 +163,19 @@ public class GameTests
     public void FallenPlayerRespawnsWithAHop()
     {
         Step();
-        Find("P1").transform.position = new Vector3(0f, -6f, 0f);
-        Find("P2").transform.position = new Vector3(3f, -4f, 0f);
+        Host.Find("P1").transform.position = new Vector3(0f, -6f, 0f);
+        Host.Find("P2").transform.position = new Vector3(3f, -4f, 0f);
         Step();
-        Assert.Equal("(-3, 1, 0)", Find("P1").transform.position.ToString());
+        Assert.Equal("(-3, 1, 0)", Host.Find("P1").transform.position.ToString());
         Assert.Equal("(0, 10, 0)", Body(1).velocity.ToString());
-        Assert.Equal("(3, -4, 0)", Find("P2").transform.position.ToString());
+        Assert.Equal("(3, -4, 0)", Host.Find("P2").transform.position.ToString());
     }
 
     [Fact]
     public void GroundThudsAndWallsRingGlass()
     {
-        Engine.Touch(Find("P1"), Find("ground"));
-        Engine.Touch(Find("P2"), Find("walls"));
+        Engine.Touch(Host.Find("P1"), Host.Find("ground"));
+        Engine.Touch(Host.Find("P2"), Host.Find("walls"));
         Step();
         Assert.True(Player(1).asCompThud.isPlaying);
         Assert.False(Player(1).asCompGlass.isPlaying);
@@ -188,41 +187,41 @@ public class GameTests
     public void RKeyReloadsTheArena()
     {
         Step();
-        Find("P1").transform.position = new Vector3(10f, 1f, 0f);
+        Host.Find("P1").transform.position = new Vector3(10f, 1f, 0f);
         Press("r");
         Assert.Equal("World1", Host.scene);
-        Assert.Equal("(-3, 1, 0)", Find("P1").transform.position.ToString());
+        Assert.Equal("(-3, 1, 0)", Host.Find("P1").transform.position.ToString());
     }
 
     [Fact]
     public void CentreChargesWhileAPlayerStaysThenStrikes()
     {
-        var ring = Find("ring").transform;
-        var lightning = Find("lightning").transform;
-        var center = Find("center");
-        Engine.Touch(Find("ground"), center);
+        var ring = Host.Find("ring").transform;
+        var lightning = Host.Find("lightning").transform;
+        var center = Host.Find("center");
+        Engine.Touch(Host.Find("ground"), center);
         Step();
         Assert.Equal(0f, ring.localScale.x);
 
-        Engine.Touch(Find("P1"), center);
+        Engine.Touch(Host.Find("P1"), center);
         Step();
         Assert.Equal(497f, ring.localScale.x);
         Step();
         Assert.Equal(494f, ring.localScale.x);
-        Engine.Part(Find("P1"), center);
+        Engine.Part(Host.Find("P1"), center);
         Step(2);
         Assert.Equal(0f, ring.localScale.x);
 
-        Engine.Touch(Find("P1"), center);
+        Engine.Touch(Host.Find("P1"), center);
         Step(166);
         Assert.Equal(2f, ring.localScale.x);
         Step();
         Assert.True(center.GetComponent<AudioSource>().isPlaying);
         Assert.Equal(195f, lightning.position.y);
         Step();
-        Assert.Equal("(0, 10, 0)", Find("P1").transform.position.ToString());
+        Assert.Equal("(0, 10, 0)", Host.Find("P1").transform.position.ToString());
 
-        Engine.Part(Find("P1"), center);
+        Engine.Part(Host.Find("P1"), center);
         Step(49);
         Assert.Equal(220f, lightning.position.y);
     }
@@ -230,8 +229,8 @@ public class GameTests
     [Fact]
     public void CentreGrowsAfterAMinuteUpTo400()
     {
-        var center = Find("center").transform;
-        var lightning = Find("lightning").transform;
+        var center = Host.Find("center").transform;
+        var lightning = Host.Find("lightning").transform;
         Step(3001);
         Assert.Equal(150f, center.localScale.x);
         Step();
@@ -252,7 +251,7 @@ public class GameTests
         Press("joystick 2 button 0");
         Stick(1, 1f, 0f);
         Hit(1, 2);
-        Engine.Touch(Find("P2"), Find("center"));
+        Engine.Touch(Host.Find("P2"), Host.Find("center"));
         Step(10);
         Assert.Equal("(0, 10, 0)", Body(2).velocity.ToString());
     }
@@ -298,7 +297,7 @@ public class GameTests
     [Fact]
     public void FogDriftsAndWraps()
     {
-        var fog = Find("fog");
+        var fog = Host.Find("fog");
         Step();
         Assert.Equal(0.5f, fog.GetComponent<SpriteRenderer>().color.a);
         float x = fog.transform.position.x;
@@ -312,7 +311,7 @@ public class GameTests
     [Fact]
     public void WindSweepsBackAndForth()
     {
-        var wind = Find("wind").transform;
+        var wind = Host.Find("wind").transform;
         Step();
         float x = wind.position.x;
         Step();
