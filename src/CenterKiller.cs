@@ -41,6 +41,8 @@ public class CenterKiller : MonoBehaviour {
                 playDeathSound();
                 killing = true;
                 charge = false;
+                // The strike spends the charge, so the next one starts full.
+                ringScale = 500f;
             }
         }
         

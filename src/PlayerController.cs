@@ -64,6 +64,15 @@ public class PlayerController : MonoBehaviour {
         //set player's direction for movement
         direction = new Vector3 (-pushForceH, 0f, pushForceV).normalized;
 
+        //used to cancel dash
+        //before Dash, as a dash's force lands at the next physics step
+        if(rb.velocity.x == 0){
+            if(rb.velocity.z == 0){
+                dashing = false;
+                rb.mass = 1f;
+            }
+        }
+
         //handles player's dash
         Dash();
 
@@ -75,14 +84,6 @@ public class PlayerController : MonoBehaviour {
             
         
     
-        //used to cancel dash
-        if(rb.velocity.x == 0){
-            if(rb.velocity.z == 0){
-                dashing = false;
-                rb.mass = 1f;
-            }
-        }
-
         //handles death by falling
         DeathHandler();
 

@@ -104,6 +104,8 @@ public class GameTests
 
         Stick(1, 0f, 0f);
         Press("joystick 1 button 0");
+        Assert.True(p1.GetDash());
+        Step();
         Assert.False(p1.GetDash());
         Assert.Equal(1f, Body(1).mass);
     }
@@ -221,8 +223,11 @@ public class GameTests
         Step();
         Assert.Equal("(0, 10, 0)", Host.Find("P1").transform.position.ToString());
 
-        Engine.Part(Host.Find("P1"), center);
+        // Staying on charges a full ring again.
         Step(49);
+        Assert.Equal(220f, lightning.position.y);
+        Step();
+        Assert.Equal(497f, ring.localScale.x);
         Assert.Equal(220f, lightning.position.y);
     }
 
@@ -247,7 +252,7 @@ public class GameTests
     [Fact]
     public void StunnedPlayerEnteringTheCentreDropsItsInvokes()
     {
-        // P2's dash with the stick centred ends at once, leaving its stop due 0.2 s later.
+        // P2's dash with the stick centred ends a frame later, leaving its stop due 0.2 s later.
         Press("joystick 2 button 0");
         Stick(1, 1f, 0f);
         Hit(1, 2);
