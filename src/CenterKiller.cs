@@ -69,8 +69,7 @@ public class CenterKiller : MonoBehaviour {
     void playDeathSound()
     {
         // deathSFXs must not be empty, or this index throws.
-        AudioClip thudClip = deathSFXs[Random.Range(0, deathSFXs.Length)];
-        asComp.clip = thudClip;
+        asComp.clip = deathSFXs[Random.Range(0, deathSFXs.Length)];
         asComp.Play();
     }
 

@@ -110,27 +110,23 @@ public class PlayerController : MonoBehaviour {
     void playPainSound()
     {
         // Every sound array must hold at least one clip, or the random index throws.
-        AudioClip thudClip = painSFXs[Random.Range(0, painSFXs.Length)];
-        asCompPain.clip = thudClip;
+        asCompPain.clip = painSFXs[Random.Range(0, painSFXs.Length)];
         asCompPain.Play();
     }
 
     void playDashSound()
     {
-        AudioClip thudClip = dashSFXs[Random.Range(0, dashSFXs.Length)];
-        asCompDash.clip = thudClip;
+        asCompDash.clip = dashSFXs[Random.Range(0, dashSFXs.Length)];
         asCompDash.Play();
     }
     void playThudSound()
     {
-        AudioClip thudClip = thudSFXs[Random.Range(0, thudSFXs.Length)];
-        asCompThud.clip = thudClip;
+        asCompThud.clip = thudSFXs[Random.Range(0, thudSFXs.Length)];
         asCompThud.Play();
     }
     void playGlassSound()
     {
-        AudioClip thudClip = glassSFXs[Random.Range(0, glassSFXs.Length)];
-        asCompGlass.clip = thudClip;
+        asCompGlass.clip = glassSFXs[Random.Range(0, glassSFXs.Length)];
         asCompGlass.Play();
     }
 
